@@ -253,16 +253,6 @@ public class SpellDes : MonoBehaviour
     {
         audio.PlayOneShot(fxs[0]);
 
-        for(int i = 0; i < prefsNames.Length; i++)
-        {
-            PlayerPrefs.SetInt(prefsNames[i], 0);
-            lernSpell[i] = false;
-        }
-        EnbaleSpellButtons();
-        ChekActiveButton();
-        
-        dropMenu.SetActive(false);
-        descMenu.SetActive(true);
         internetText.text = "drop all skills?";
 
         // A reply counts as online only if it is non-empty and contains the marker text; the ad is
