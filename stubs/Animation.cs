@@ -91,7 +91,7 @@ namespace UnityEngine
 	// Plays for its duration from the moment its object is activated.
 	public class ParticleSystem : Component
 	{
-		public float duration = 1;
+		internal float duration = 1;
 		internal float time;
 
 		public bool isStopped => time >= duration;

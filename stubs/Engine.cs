@@ -218,7 +218,7 @@ namespace UnityEngine
 
 		public float progress { get; internal set; }
 
-		public bool isDone { get; internal set; }
+		internal bool isDone;
 	}
 
 	public class WaitForSeconds

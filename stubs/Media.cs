@@ -33,7 +33,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, aspect = 16f / 9;
+		internal float fieldOfView = 60, aspect = 16f / 9;
 
 		public static Camera main => Engine.Live<Camera>().Find(c => c.CompareTag("MainCamera"));
 

@@ -270,7 +270,7 @@ namespace UnityEngine
 	public class Transform : Component
 	{
 		public Vector3 localPosition;
-		public Quaternion localRotation = Quaternion.identity;
+		internal Quaternion localRotation = Quaternion.identity;
 		internal List<Transform> children = new List<Transform>();
 
 		public Transform parent { get; private set; }
