@@ -348,7 +348,6 @@ public class PlayerMoveController : MonoBehaviour
                 // ahead.
                 Instantiate(tremorTotem, transform.position + transform.forward*2, Quaternion.identity);
                 audio.PlayOneShot(playerFx[4]);
-                tremoring = false;
             }
             else    // иначе игрок наносит урон противнику перед собой
             {
@@ -372,24 +371,25 @@ public class PlayerMoveController : MonoBehaviour
                         else            // если критический урон не активен
                         {
                             hit.collider.GetComponent<EnemyAI>().TakeDmg(damage);
-                            // если болезнь активна проверяем мертв ли враг
-                            if (vampiricTouch && hit.collider.GetComponent<EnemyAI>().currHealth <= 0)
+                        }
+                        // если болезнь активна проверяем мертв ли враг
+                        if (vampiricTouch && hit.collider.GetComponent<EnemyAI>().currHealth <= 0)
+                        {
+                            bloodDrops.SetActive(true); // активируем эффекты
+                            // ирок получает очки здоровья, равные половине хп мертвого врага
+                            playerTroller.currHealth += (int)(hit.collider.GetComponent<EnemyAI>().maxHealth / 2);
+                            if (playerTroller.currHealth > playerTroller.maxHealth) // проверка если привышено макс хп игрока
                             {
-                                bloodDrops.SetActive(true); // активируем эффекты
-                                // ирок получает очки здоровья, равные половине хп мертвого врага
-                                playerTroller.currHealth += (int)(hit.collider.GetComponent<EnemyAI>().maxHealth / 2);
-                                if (playerTroller.currHealth > playerTroller.maxHealth) // проверка если привышено макс хп игрока
-                                {
-                                    playerTroller.currHealth = playerTroller.maxHealth;
-                                }
-                                // отрисовка хп игрока
-                                playerTroller.hpBar.fillAmount = playerTroller.currHealth / playerTroller.maxHealth;
-                                playerTroller.playerHpText.text = playerTroller.currHealth.ToString();
+                                playerTroller.currHealth = playerTroller.maxHealth;
                             }
+                            // отрисовка хп игрока
+                            playerTroller.hpBar.fillAmount = playerTroller.currHealth / playerTroller.maxHealth;
+                            playerTroller.playerHpText.text = playerTroller.currHealth.ToString();
                         }
                     }
                 }
             }
+            tremoring = false;
         }
         else    // если спелы не активны - обычная атака
         {
@@ -412,20 +412,20 @@ public class PlayerMoveController : MonoBehaviour
                     else            // если критический урон не активен
                     {
                         hit.collider.GetComponent<EnemyAI>().TakeDmg(damage);
-                        // если болезнь активна проверяем мертв ли враг
-                        if (vampiricTouch && hit.collider.GetComponent<EnemyAI>().currHealth <= 0)
+                    }
+                    // если болезнь активна проверяем мертв ли враг
+                    if (vampiricTouch && hit.collider.GetComponent<EnemyAI>().currHealth <= 0)
+                    {
+                        bloodDrops.SetActive(true); // активируем эффекты
+                        // ирок получает очки здоровья, равные половине хп мертвого врага
+                        playerTroller.currHealth += (int)(hit.collider.GetComponent<EnemyAI>().maxHealth / 2);
+                        if (playerTroller.currHealth > playerTroller.maxHealth) // проверка если привышено макс хп игрока
                         {
-                            bloodDrops.SetActive(true); // активируем эффекты
-                            // ирок получает очки здоровья, равные половине хп мертвого врага
-                            playerTroller.currHealth += (int)(hit.collider.GetComponent<EnemyAI>().maxHealth / 2);
-                            if (playerTroller.currHealth > playerTroller.maxHealth) // проверка если привышено макс хп игрока
-                            {
-                                playerTroller.currHealth = playerTroller.maxHealth;
-                            }
-                            // отрисовка хп игрока
-                            playerTroller.hpBar.fillAmount = playerTroller.currHealth / playerTroller.maxHealth;
-                            playerTroller.playerHpText.text = playerTroller.currHealth.ToString();
+                            playerTroller.currHealth = playerTroller.maxHealth;
                         }
+                        // отрисовка хп игрока
+                        playerTroller.hpBar.fillAmount = playerTroller.currHealth / playerTroller.maxHealth;
+                        playerTroller.playerHpText.text = playerTroller.currHealth.ToString();
                     }
                 }
             }

@@ -78,6 +78,12 @@ public class RuleTests
 		Play.Run("wait 15");
 		Assert.Empty(Object.FindObjectsOfType<TotemController>());
 		Assert.True(Play.Until(() => game.enemyDestroy > 0, 60, () => Play.Hunt("smash")));
+		// A totem cast at an enemy strikes it instead, and leaves the next blow an ordinary one.
+		PlayerMoveController mover = PlayerMoveController.Inst;
+		Assert.True(Play.Until(() => !mover.spellsCD[1].enabled, 20));
+		Assert.True(Play.Until(() => mover.spellsCD[1].enabled, 60, () => Play.Hunt("totem")));
+		Play.Run("wait 0.6");
+		Assert.False(mover.tremoring);
 	}
 
 	[Fact]
@@ -87,10 +93,12 @@ public class RuleTests
 		Assert.True(Play.Until(() => Game.Show().Contains("text damage: -7(0)"), 60, () => Play.Hunt()));
 	}
 
-	[Fact]
-	public void VampireTouchHealsHalfAKilledEnemysHealth()
+	[Theory]
+	[InlineData("")]
+	[InlineData("LongClaw=1")]
+	public void VampireTouchHealsHalfAKilledEnemysHealth(string claw)
 	{
-		GameController game = Play.Fight("Level=8 VampireTouch=1");
+		GameController game = Play.Fight("Level=8 VampireTouch=1 " + claw);
 		PlayerController hero = PlayerController.Inst;
 		Play.WalkTo(-10, 10);
 		Assert.True(Play.Until(() => hero.currHealth < hero.maxHealth - 5, 60));
