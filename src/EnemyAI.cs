@@ -224,9 +224,12 @@ public class EnemyAI : MonoBehaviour {
 	}
 
 	public void TakeDmg(float dmg){
+		// A dead enemy stays until the frame ends; a second blow in that frame must not kill it again.
+		if (die) return;
 		currHealth -= dmg;
 
 		if (currHealth <= 0) {
+			die = true;
 			currHealth = 0;
 			Instantiate(poof, transform.position, transform.rotation);
 			gameTroller.enemyDestroy++;
