@@ -272,7 +272,7 @@ public class EnemyAI : MonoBehaviour {
 		if (enemyType == 1) {
 			if(!targetBase){
 			weapon.SetActive(false);	
-			GameObject axe = (GameObject)Instantiate(flyingAxePrefab, transform.position + Vector3.up/2, transform.rotation);
+			GameObject axe = Instantiate(flyingAxePrefab, transform.position + Vector3.up/2, transform.rotation);
 			axe.GetComponent<Rigidbody>().AddForce(transform.forward*400);
 			axe.GetComponent<FlyingAxe>().dmg = dmg;
 			} else baseTroller.TakeDmg (dmg, this);

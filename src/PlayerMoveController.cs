@@ -311,7 +311,7 @@ public class PlayerMoveController : MonoBehaviour
         // если спел был испольщован запускаем эффекты и урон каждого противника
         if (AOESpell)
         {
-            GameObject effect = Instantiate(AOEEffect, transform.position+transform.forward*2, Quaternion.identity) as GameObject;
+            GameObject effect = Instantiate(AOEEffect, transform.position+transform.forward*2, Quaternion.identity);
             effect.GetComponent<SpellDamage>().dmg = AoEDmg;
             audio.PlayOneShot(playerFx[1]);
             AOESpell = false;
