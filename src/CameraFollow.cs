@@ -43,11 +43,11 @@ public class CameraFollow : MonoBehaviour
 		StartCoroutine (BossFollow (boss));
 	}
 
-	public void FollowBaseTarget(Transform boss){
+	public void FollowBaseTarget(Transform baseTransform){
 		Time.timeScale = 0;
 		baseTarget = true;
 		canvas.enabled = false;
-		StartCoroutine (BossFollow (boss));
+		StartCoroutine (BossFollow (baseTransform));
 	}
 
 	IEnumerator BossFollow(Transform target){

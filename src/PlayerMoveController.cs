@@ -334,15 +334,15 @@ public class PlayerMoveController : MonoBehaviour
         {
             float radius = 3;
             Collider[] overlap = Physics.OverlapSphere(transform.position + transform.forward * 2, radius);
-            List<GameObject> names = new List<GameObject>();
+            List<GameObject> enemies = new List<GameObject>();
             foreach (Collider thisCollider in overlap) // проверяем кругом столько противников добавляем в массив
             {
                 if (thisCollider.gameObject.CompareTag("Enemy"))
                 {
-                    names.Add(thisCollider.gameObject);
+                    enemies.Add(thisCollider.gameObject);
                 }
             }
-            if (names.Count == 0) // если противников нет - тотем устанавливается в конце атаки, эвент тотема наносит урон
+            if (enemies.Count == 0) // если противников нет - тотем устанавливается в конце атаки, эвент тотема наносит урон
             {
                 // The totem spawns only when no enemy is within 3 units of the point 2 units
                 // ahead.
