@@ -5,7 +5,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The rules that the jobs rest on.
+/// The rules that the game rests on.
 /// </summary>
 public class RuleTests
 {

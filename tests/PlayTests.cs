@@ -5,9 +5,9 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// One test a job, through the scenes as the start builds them.
+/// One test for each thing the game does, through the scenes as the start builds them.
 /// </summary>
-public class JobTests
+public class PlayTests
 {
 	[Fact]
 	public void LoadingScreenGoesStraightOnToTheMenuButShowsATipAndWaitsForATapBeforeAFight()
